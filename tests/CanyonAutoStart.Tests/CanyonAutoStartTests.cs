@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace CanyonAutoStart.Tests
+{
+    public class CanyonAutoStartTests : IDisposable
+    {
+        private class TestService : CanyonAutoStart
+        {
+            public void Begin() { OnStart(null); }
+            public void End() { OnStop(); }
+        }
+
+        private string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public CanyonAutoStartTests()
+        {
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("SCM_DIR", dir);
+        }
+
+        public void Dispose()
+        {
+            if (RunningPid() != 0)
+            {
+                Process.GetProcessById(RunningPid()).Kill();
+            }
+            Directory.Delete(dir, true);
+        }
+
+        //正在运行的 MouseService 进程号，没有则为 0
+        private int RunningPid()
+        {
+            try
+            {
+                int pid = int.Parse(File.ReadAllText(Path.Combine(dir, "Mouse.pid")));
+                return Process.GetProcessById(pid).HasExited ? 0 : pid;
+            }
+            catch (Exception)
+            {
+                return 0;
+            }
+        }
+
+        private int WaitForNewPid(int old, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end && (RunningPid() == 0 || RunningPid() == old))
+            {
+                Thread.Sleep(100);
+            }
+            return RunningPid();
+        }
+
+        [Fact]
+        public void RestartsStoppedMouseServiceUntilStopped()
+        {
+            File.WriteAllText(Path.Combine(dir, "Mouse.service"), "MouseService\nsleep\n600\n");
+            TestService service = new TestService();
+            int pid;
+            service.Begin();
+            try
+            {
+                pid = WaitForNewPid(0, 5);
+                Assert.NotEqual(0, pid);
+                Process.GetProcessById(pid).Kill();
+                pid = WaitForNewPid(pid, 5);
+                Assert.NotEqual(0, pid);
+            }
+            finally
+            {
+                service.End();
+            }
+            Process.GetProcessById(pid).Kill();
+            Assert.Equal(0, WaitForNewPid(pid, 3));
+        }
+
+        [Fact]
+        public void GetStatusMatchesDisplayName()
+        {
+            File.WriteAllText(Path.Combine(dir, "MouseService.service"), "Keyboard\nsleep\n");
+            Assert.Equal("未找到该服务", Assert.Throws<Exception>(() => CanyonAutoStart.getStatus()).Message);
+            File.WriteAllText(Path.Combine(dir, "Pointer.service"), "MouseService\nsleep\n");
+            Assert.Equal("MouseService", CanyonAutoStart.getStatus().DisplayName);
+        }
+    }
+}
