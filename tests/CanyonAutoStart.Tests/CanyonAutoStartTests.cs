@@ -24,9 +24,10 @@ namespace CanyonAutoStart.Tests
 
         public void Dispose()
         {
-            if (RunningPid() != 0)
+            int pid = RunningPid();
+            if (pid != 0)
             {
-                Process.GetProcessById(RunningPid()).Kill();
+                Process.GetProcessById(pid).Kill();
             }
             Directory.Delete(dir, true);
         }
@@ -48,11 +49,13 @@ namespace CanyonAutoStart.Tests
         private int WaitForNewPid(int old, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (DateTime.Now < end && (RunningPid() == 0 || RunningPid() == old))
+            int pid = RunningPid();
+            while (DateTime.Now < end && (pid == 0 || pid == old))
             {
                 Thread.Sleep(100);
+                pid = RunningPid();
             }
-            return RunningPid();
+            return pid;
         }
 
         [Fact]
