@@ -68,17 +68,18 @@ namespace CanyonAutoStart
                 {
                     //启动服务
                     sc.Start();
-                    //等待服务启动
-                    sc.WaitForStatus(ServiceControllerStatus.Running);
+                    //等待服务启动，最多30秒
+                    sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                 }
                 catch (Exception)
                 {
                     //抛出异常，让系统处理
-                    throw new Win32Exception();
+                    throw;
                 }
-                // This is reached only after a successful start, because a failed start rethrows
-                // before this line.
-                checkTimer.Start();//开启计数器
+                finally
+                {
+                    checkTimer.Start();//开启计数器
+                }
             }
         }
 

@@ -53,10 +53,15 @@ namespace CanyonAutoStart
             File.WriteAllText(Path.ChangeExtension(file, ".pid"), Process.Start(info).Id.ToString());
         }
 
-        public void WaitForStatus(ServiceControllerStatus desiredStatus)
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
         {
+            DateTime end = DateTime.UtcNow + timeout;
             while (Status != desiredStatus)
             {
+                if (DateTime.UtcNow > end)
+                {
+                    throw new System.ServiceProcess.TimeoutException("等待服务状态超时");
+                }
                 Thread.Sleep(250);
             }
         }

@@ -82,6 +82,29 @@ namespace CanyonAutoStart.Tests
         }
 
         [Fact]
+        public void RetriesMouseServiceThatNeverRuns()
+        {
+            //第一次启动的进程号写入 /dev/null，服务不会进入运行状态
+            string serviceFile = Path.Combine(dir, "Mouse.service");
+            string pidFile = Path.Combine(dir, "Mouse.pid");
+            File.WriteAllText(serviceFile, "MouseService\ntrue\n");
+            Process.Start("ln", "-s /dev/null " + pidFile).WaitForExit();
+            TestService service = new TestService();
+            service.Begin();
+            try
+            {
+                Thread.Sleep(3000);
+                File.WriteAllText(serviceFile, "MouseService\nsleep\n600\n");
+                File.Delete(pidFile);
+                Assert.NotEqual(0, WaitForNewPid(0, 45));
+            }
+            finally
+            {
+                service.End();
+            }
+        }
+
+        [Fact]
         public void GetStatusMatchesDisplayName()
         {
             File.WriteAllText(Path.Combine(dir, "MouseService.service"), "Keyboard\nsleep\n");
