@@ -41,7 +41,7 @@ namespace CanyonAutoStart
             foreach (ServiceController sc in ServiceController.GetServices())
             {
                 //如果得到要控制的服务
-                if (sc.DisplayName.ToString() == "MouseService")
+                if (sc.DisplayName == "MouseService")
                 {
                     // The match is on display name rather than service name, and the first match
                     // wins.
