@@ -3,7 +3,7 @@ using System.Configuration.Install;
 
 namespace CanyonAutoStart
 {
-    [System.ComponentModel.RunInstallerAttribute(true)]
+    [System.ComponentModel.RunInstaller(true)]
     public partial class ProjectInstaller : Installer
     {
         /// <summary>
